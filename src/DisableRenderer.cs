@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DisableRenderer : MonoBehaviour
+{
+
+	void Start ()
+	{
+		renderer.enabled = false;
+	}
+}
