@@ -112,7 +112,8 @@ public class ApplicationData : MonoBehaviour
     public enum ControlMode
     {
         SINGLE_TOUCH,
-        DUAL_TOUCH
+        DUAL_TOUCH,
+        KEYBOARD
     }
 
     public enum PlayState
@@ -130,7 +131,9 @@ public class ApplicationData : MonoBehaviour
         TRACK_RACE,
         TRACK_RACE_FAVORITE,
         NETWORK_FULL,
-        NETWORK_RACE
+        NETWORK_RACE,
+        // The network game mode number for Build'n'Drive; NetworkController treats 0 as Build'n'Drive.
+        BUILD_N_DRIVE = 0
     }
 
     public static void Init()

@@ -148,7 +148,7 @@ public class ControlBuild : MonoBehaviour
 		{
 			NetController = GameObject.Find("/NetworkController").GetComponent<NetworkController>();
 			hud_price.gameObject.SetActive(false);
-			if(NetController.game_mode == 1)
+			if(NetController.game_mode == (int)ApplicationData.GameMode.TRACK_RACE_FAVORITE)
 			{
 				load_track = true;
 			}

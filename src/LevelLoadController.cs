@@ -52,6 +52,8 @@ public class LevelLoadController : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(this);
+        DontDestroyOnLoad(MainMenu);
+        DontDestroyOnLoad(EventSystemObject);
 
         LevelInfos.Add(new LevelInfo("Level001-tutorial", "Level 1", "Tutorial Level, 0 Bonus Fields"));
         LevelInfos.Add(new LevelInfo("Level002-tutorial", "Level 2", "Tutorial Level, 0 Bonus Fields"));

@@ -584,6 +584,17 @@ public class NetworkController : MonoBehaviour
     }
 
     /// <summary>
+    /// Stops the game state machine (Client)
+    /// </summary>
+    [RPC]
+    void StopGame()
+    {
+        game_allow_play = false;
+        game_end_mode = false;
+        game_status = GameStatus.NONE;
+    }
+
+    /// <summary>
     /// Changes to lobby (Client)
     /// </summary>
     [RPC]

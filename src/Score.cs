@@ -189,7 +189,7 @@ public class Score : MonoBehaviour {
 		if (!ApplicationData.died) {
 			campainData.new_statistic = (ApplicationData.level_build_points + ApplicationData.level_build_bonus_points) + ";" + ApplicationData.level_race_time;
 		} else {
-			campainData.new_statistic = "0;" + ApplicationData.level_race_time + ApplicationData.died_time_add;
+			campainData.new_statistic = "0;" + (ApplicationData.level_race_time + ApplicationData.died_time_add);
 		}
 		campainData.Save();
 	}

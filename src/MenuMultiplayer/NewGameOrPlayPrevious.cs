@@ -65,7 +65,7 @@ namespace MenuMultiplayer
 
 		public void PlayAgain()
 		{
-			Lobby.Init((int)ApplicationData.GameMode.BUILD_N_DRIVE, prev_level, string.Empty);
+			Lobby.Init(raceOnly ? (int)ApplicationData.GameMode.TRACK_RACE_FAVORITE : (int)ApplicationData.GameMode.BUILD_N_DRIVE, prev_level, string.Empty);
 		}
     }
 }

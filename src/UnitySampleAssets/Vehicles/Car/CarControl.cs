@@ -357,7 +357,7 @@ namespace UnitySampleAssets.Vehicles.Car
 				float dist2 = Vector3.Distance (streets [i].position, car.transform.position);
 				if (dist1 < dist2) {
 					i -= 11;
-					while (i > 0 && streets[i].street_type != Street.type.NORMAL){
+					while (i > 0 && streets[i].street_type != Street.Type.GERADE){
 						i--;
 					}
 					if (i > 1) {
