@@ -574,6 +574,7 @@ namespace Example
             status.ButtonsClient = Panel(result, "ButtonsClient");
             Button(status.ButtonsClient, "ButtonDisconnect", status, "Disconnect");
             status.ServerEndGameButton = Button(canvas, "ButtonEndGame", status, "ChangeToLobby").gameObject;
+            status.ServerEndGameButton.SetActive(false);
         }
 
         static Transform StickPrefab(string name)

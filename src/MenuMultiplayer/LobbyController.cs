@@ -68,8 +68,8 @@ namespace MenuMultiplayer
 		public void Init(int game_mode, int level, string track_list)
 		{
 			HideOtherWindows();
-			this.gameObject.SetActive(true);
 			NetController.ServerSendGameMode(game_mode, level);
+			this.gameObject.SetActive(true);
 
 			if (game_mode == (int)ApplicationData.GameMode.BUILD_N_DRIVE)
 				AskResetPointsButton.gameObject.SetActive(true);
