@@ -127,9 +127,12 @@ namespace UnityEngine
 
         static void RunLoads()
         {
-            foreach (SceneLoad load in pending_loads.ToList())
+            List<SceneLoad> loads = pending_loads.ToList();
+            int forced = loads.FindLastIndex(l => l.op == null);   // LoadLevel completes the async loads asked for before it
+            for (int i = 0; i < loads.Count; i++)
             {
-                if (load.op != null && ++load.frames < 4)
+                SceneLoad load = loads[i];
+                if (load.op != null && i > forced && ++load.frames < 4)
                 {
                     load.op.progress = Math.Min(0.9f, load.frames * 0.3f);
                     continue;
