@@ -152,18 +152,22 @@ namespace Example
             OptionsSetupControl osc = control.AddComponent<OptionsSetupControl>();
             osc.SelectedSingle = Label(control, "SelectedSingle", "Single touch selected").gameObject;
             osc.SelectedDual = Label(control, "SelectedDual", "Dual touch selected").gameObject;
-            Button(control, "ButtonSingleTouch", osc, "SetSingleTouch");
-            Button(control, "ButtonDualTouch", osc, "SetDualTouch");
-            CheckBoxPair(control, "CheckBoxDual", global::CheckBox.BoxType.CONTROL_DUAL, "CheckBoxSingle", global::CheckBox.BoxType.CONTROL_SINGLE);
+            var (dual, single) = CheckBoxPair(control, "CheckBoxDual", global::CheckBox.BoxType.CONTROL_DUAL, "CheckBoxSingle", global::CheckBox.BoxType.CONTROL_SINGLE);
+            Button(control, "ButtonSingleTouch", osc, "SetSingleTouch").Also(single, "Toggle");
+            Button(control, "ButtonDualTouch", osc, "SetDualTouch").Also(dual, "Toggle");
+            dual.GetComponent<Button>().Also(osc, "SetDualTouch");
+            single.GetComponent<Button>().Also(osc, "SetSingleTouch");
             Back(control, mmc, "ChangeToOptions", BackKeyMenu.MENU_BACK_TYPE.ChangeToOptions);
 
             GameObject view = mmc.OptionsView = Panel(canvas, "OptionsView", false);
             OptionsSetupView osv = view.AddComponent<OptionsSetupView>();
             osv.SelectedStatic = Label(view, "SelectedStatic", "Static camera selected").gameObject;
             osv.SelectedFollow = Label(view, "SelectedFollow", "Follow camera selected").gameObject;
-            Button(view, "ButtonStatic", osv, "SetStatic");
-            Button(view, "ButtonFollow", osv, "SetFollow");
-            CheckBoxPair(view, "CheckBoxStatic", global::CheckBox.BoxType.CAMERA_STATIC, "CheckBoxFollow", global::CheckBox.BoxType.CAMERA_FOLLOW);
+            var (fixedCam, follow) = CheckBoxPair(view, "CheckBoxStatic", global::CheckBox.BoxType.CAMERA_STATIC, "CheckBoxFollow", global::CheckBox.BoxType.CAMERA_FOLLOW);
+            Button(view, "ButtonStatic", osv, "SetStatic").Also(fixedCam, "Toggle");
+            Button(view, "ButtonFollow", osv, "SetFollow").Also(follow, "Toggle");
+            fixedCam.GetComponent<Button>().Also(osv, "SetStatic");
+            follow.GetComponent<Button>().Also(osv, "SetFollow");
             Back(view, mmc, "ChangeToOptions", BackKeyMenu.MENU_BACK_TYPE.ChangeToOptions);
 
             mmc.MultiplayerMain = Multiplayer(canvas, mmc);
@@ -206,11 +210,12 @@ namespace Example
             return box;
         }
 
-        static void CheckBoxPair(GameObject parent, string name1, CheckBox.BoxType type1, string name2, CheckBox.BoxType type2)
+        static (CheckBox, CheckBox) CheckBoxPair(GameObject parent, string name1, CheckBox.BoxType type1, string name2, CheckBox.BoxType type2)
         {
             CheckBox a = CheckBox(parent, name1, type1), b = CheckBox(parent, name2, type2);
             a.alternativeImage = b.transform.GetChild(0).gameObject;
             b.alternativeImage = a.transform.GetChild(0).gameObject;
+            return (a, b);
         }
 
         static GameObject LevelEntryPrefab()

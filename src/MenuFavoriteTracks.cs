@@ -24,6 +24,7 @@ public class MenuFavoriteTracks : MonoBehaviour {
 		if (load_tracks || (allow_reload && ApplicationData.main_menu_reload))
 		{
 			load_tracks = false;
+			allow_reload = false;
 			BuildTrackList();
 		}
 		if (!ApplicationData.main_menu_reload) allow_reload = true;
@@ -42,6 +43,11 @@ public class MenuFavoriteTracks : MonoBehaviour {
 
 	private void BuildTrackList()
 	{
+		foreach (Transform child in List.transform)
+		{
+			Destroy(child.gameObject);
+		}
+
 		float distance = 240f;
 
 		TrackController.LoadAllTrackInfos();

@@ -7,6 +7,7 @@ public class SetAudioSlider : MonoBehaviour {
 	public bool music;
 
 	private Slider slider;
+	private float shown;
 	
 	void Start () 
 	{
@@ -15,6 +16,7 @@ public class SetAudioSlider : MonoBehaviour {
 			slider.value = ApplicationData.volume_fx;
 		if (music)
 			slider.value = ApplicationData.volume_music;
+		shown = slider.value;
 	}
 	
 	// Update is called once per frame
@@ -22,6 +24,9 @@ public class SetAudioSlider : MonoBehaviour {
 	{
 		if (soundFX && ApplicationData.volume_fx != slider.value)
 		{
+			// A volume changed elsewhere (the mute box) moves the slider instead of being undone.
+			if (slider.value == shown)
+				slider.value = ApplicationData.volume_fx;
 			Debug.Log("play sound");
 			ApplicationData.volume_fx = slider.value;
 			ApplicationData.SetFXVolumes(slider.value);
@@ -33,5 +38,6 @@ public class SetAudioSlider : MonoBehaviour {
 			ApplicationData.Music.volume = slider.value;
 			PlayerPrefs.SetFloat("VolumeMusic", slider.value);
 		}
+		shown = slider.value;
 	}
 }
