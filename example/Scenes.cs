@@ -387,9 +387,10 @@ namespace Example
             notify.explosion = Prefab("Firework");
             lc.ArrowTarget1 = finish.transform;
 
-            GameObject bonus = Model(level, "BonusField", 0, 0, 10);
+            GameObject bonus = Box(Model(level, "BonusField", 0, 0, 10), 8, 2, 8, true);
             bonus.tag = "BonusField";
             BonusfieldController bf = bonus.AddComponent<BonusfieldController>();
+            bf.carTrigger = true;
             bf.BonusText = Node(bonus, "BonusText").AddComponent<TextMesh>();
 
             GameObject invalid = Box(Node(level, "InvalidQuad", 10, 0, 0), 8, 2, 8, true);
@@ -412,6 +413,7 @@ namespace Example
             GameObject canvas = Panel(control, "Canvas");
 
             GameObject cam = Node(control, "Main Camera", 0, 35, -15);
+            cam.transform.eulerAngles = new Vector3(59.4f, 5.8f, 0);
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<AudioListener>();

@@ -51,8 +51,8 @@ namespace Example
                         Host.Frame();
                         return string.Empty;
                     case "click":
-                        Button button = Get<Button>(words[1]);
-                        if (!Host.Click(button)) return "not clickable: " + words[1];
+                        Button button = Get<Button>(rest(1));
+                        if (OffScreen(button.gameObject) || !Host.Click(button)) return "not clickable: " + rest(1);
                         Host.Frame();
                         return string.Empty;
                     case "type":
@@ -68,7 +68,7 @@ namespace Example
                     case "screen":
                         return Screen();
                     case "show":
-                        return Show(Resolve(words[1]), words[1]);
+                        return Show(Resolve(rest(1)), rest(1));
                     case "wait":
                         string path = words[1];
                         string text = string.Join(" ", words.Skip(2).Take(words.Length - 3));
@@ -155,6 +155,14 @@ namespace Example
             return mesh != null ? mesh.text : null;
         }
 
+        /// <summary>A UI object moved left, right or above the 1280x800 screen (a panel scrolled
+        /// away, the other score page); lists run on below it and stay reachable.</summary>
+        static bool OffScreen(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            return go.transform is RectTransform && (p.x < 0 || p.x >= UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
+        }
+
         static string OneLine(string text) { return text.Replace("\n", " | ").TrimEnd(' ', '|'); }
 
         /// <summary>Every active text and button, with its path.</summary>
@@ -166,13 +174,13 @@ namespace Example
                 if (!go.activeInHierarchy) return;
                 string path = PathOf(go);
                 Button button = go.GetComponent<Button>();
-                if (button != null && button.enabled) sb.AppendLine("[button] " + path + (button.interactable ? string.Empty : " (disabled)"));
+                if (button != null && button.enabled) sb.AppendLine("[button] " + path + (button.interactable ? string.Empty : " (disabled)") + (OffScreen(go) ? " (off-screen)" : string.Empty));
                 InputField input = go.GetComponent<InputField>();
                 if (input != null) sb.AppendLine("[input] " + path + ": " + input.text);
                 Slider slider = go.GetComponent<Slider>();
                 if (slider != null) sb.AppendLine("[slider] " + path + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 string text = TextOf(go);
-                if (!string.IsNullOrEmpty(text)) sb.AppendLine(path + ": " + OneLine(text));
+                if (!string.IsNullOrEmpty(text)) sb.AppendLine(path + (OffScreen(go) ? " (off-screen)" : string.Empty) + ": " + OneLine(text));
                 foreach (Transform child in go.transform) Visit(child.gameObject);
             }
             foreach (GameObject root in Roots()) Visit(root);

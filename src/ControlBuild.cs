@@ -507,6 +507,7 @@ public class ControlBuild : MonoBehaviour
         int i = streets.Count - 1;
         for (int j = i; j >= 0; j--)
         {
+            CheckBonusFieldDisable(streets[j].position);
             streets[j].Remove();
             streets.RemoveAt(j);
         }

@@ -55,7 +55,7 @@ public class ControlDrive : MonoBehaviour
     private int updatetimeskip=0;
     private void FixedUpdate()
     {
-        if (allow_drive == true)
+        if (allow_drive == true && !ApplicationData.pause)
         {
             driving_time += Time.fixedDeltaTime;
         }

@@ -185,7 +185,7 @@ public class Score : MonoBehaviour {
 		CampainData campainData = new CampainData ();
 
 		campainData.level = (ApplicationData.current_level + 1);
-		campainData.score += ApplicationData.level_score;
+		campainData.score += ApplicationData.died ? 0 : ApplicationData.level_score;
 		if (!ApplicationData.died) {
 			campainData.new_statistic = (ApplicationData.level_build_points + ApplicationData.level_build_bonus_points) + ";" + ApplicationData.level_race_time;
 		} else {

@@ -56,7 +56,7 @@ namespace Tests
             Do(play, "frames 10", "key a", "key a", "key a", "frames 300", "hold w 200", "frames 400", L + "Score/ScorePage1/ImageBuildResultBG/ImageNextPage", "frames 50");
         }
 
-        protected static void ExitLevelByPause() { Do(L + "ImagePause", PauseExit, L + "AskExit/ButtonYes", "frames 6"); }
+        protected static void ExitLevelByPause() { Do(L + "ImagePause", "frames 30", PauseExit, L + "AskExit/ButtonYes", "frames 6"); }
     }
 
     /// <summary>Jobs 1, 2, 3 and 17: splash, main menu navigation, options, car choice.</summary>
@@ -235,7 +235,7 @@ namespace Tests
             Assert.Contains(progress, p => p > 0 && p < 1);
             Assert.Equal(progress.OrderBy(p => p), progress);
             Assert.True(Shown(L + "Build/TextPrice") && !Shown("/MainMenu"));
-            Do(L + "ImagePause", PauseExit, L + "AskExit/ButtonNo", "frames 6");
+            Do(L + "ImagePause", "frames 30", PauseExit, L + "AskExit/ButtonNo", "frames 6");
             Assert.True(Shown(L + "Build/TextPrice"));   // cancelled: still in the level
             Do(PauseExit, L + "AskExit/ButtonYes", "frames 6");
             Assert.Empty(Object.FindObjectsOfType<LevelController>());
