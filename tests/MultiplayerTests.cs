@@ -145,6 +145,8 @@ namespace Tests
             Run("click " + Window + "ButtonEndGame", "frames 10");
             Assert.Contains("ok", peer.Run("wait " + Multi + "/LobbyClient/TextPlayerPoints 1 300"));
             Assert.Equal("Points | 1 | 0", Lines(Lobby + "/TextPlayerPoints"));
+            peer.Run("click " + Multi + "/LobbyClient/ButtonBack", "frames 5");
+            Until(() => Text(Lobby + "/TextPlayerList").StartsWith("1 Player:"));
         }
 
         [Fact]
