@@ -287,7 +287,7 @@ namespace Tests
             Pulse pulse = null;
             Run(() => { (pulse = Add<Pulse>("Price")).transform.localScale = new Vector3(1, 2, 1); pulse.startScale = 2f; }, 50);
             // eased 4% of the way to 1 each frame
-            Assert.True(Vector3.Distance(new Vector3(1, 2, 1) * (1 + Mathf.Pow(0.96f, 50)), pulse.transform.localScale) < 1e-3f);
+            Assert.True(Vector3.Distance(new Vector3(1, 2, 1) * (1 + (float)System.Math.Pow(0.96f, 50)), pulse.transform.localScale) < 1e-3f);
             pulse.StartPulse();
             List<float> scale = new List<float>();
             for (int i = 0; i < 300; i++) { Host.Frame(); scale.Add(pulse.transform.localScale.x); }
@@ -315,7 +315,7 @@ namespace Tests
             Run(() => (swarm = Add<SwarmCenter>("Swarm")).speed = 90f);
             float start = swarm.transform.eulerAngles.y;
             Host.Frames(50);
-            Assert.Equal(90f, Mathf.DeltaAngle(start, swarm.transform.eulerAngles.y), 2);
+            Assert.Equal(90f, Quaternion.Angle(Quaternion.Euler(0, start, 0), swarm.transform.rotation), 2);
         }
 
         [Fact]

@@ -164,7 +164,7 @@ namespace Tests
             Assert.InRange(yaw, 15, 45);
             Do("frames 100");
             Vector3 view = Camera.transform.eulerAngles;
-            Assert.InRange(Mathf.DeltaAngle(view.y, camera == ApplicationData.CameraMode.FOLLOW ? yaw : 5.8f), -2, 2);
+            Assert.InRange(Quaternion.Angle(Quaternion.Euler(0, view.y, 0), Quaternion.Euler(0, camera == ApplicationData.CameraMode.FOLLOW ? yaw : 5.8f, 0)), 0, 2);
             Assert.InRange(view.x, 45, 65);
         }
 
