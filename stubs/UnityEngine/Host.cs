@@ -36,7 +36,6 @@ namespace UnityEngine
 
         // ---- host API ----
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-        public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
         public static void SetDataPath(string dir)
         {
@@ -389,7 +388,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(co => co.owner == owner); }
 
         static void Step(Coroutine co)
         {

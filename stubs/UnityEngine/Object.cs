@@ -27,7 +27,6 @@ namespace UnityEngine
         [NonSerialized] string object_name = string.Empty;
 
         public virtual string name { get { return object_name; } set { object_name = value; } }
-        public int GetInstanceID() { return id; }
 
         static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -106,7 +105,6 @@ namespace UnityEngine
                 return !transform.root.gameObject.prefab;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -157,7 +155,6 @@ namespace UnityEngine
         {
             return Host.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
     }
 
     public class Component : Object
@@ -212,11 +209,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool awoken, started;
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
-        public void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -267,7 +261,6 @@ namespace UnityEngine
             set { localRotation = parent_t == null ? value : Quaternion.Inverse(parent_t.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -281,7 +274,6 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { position += rotation * v; }
         public void LookAt(Vector3 target)
         {
             Vector3 dir = target - position;
@@ -302,14 +294,11 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent_t) if (t == p) return true; return false; }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
     }
 
     /// <summary>Copies a GameObject tree the way Unity's Instantiate does: serialized fields are

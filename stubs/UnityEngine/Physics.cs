@@ -43,7 +43,6 @@ namespace UnityEngine
     {
         public float brakeTorque;
         public float motorTorque;
-        public float steerAngle;
         public float radius = 0.5f;
     }
 
@@ -52,13 +51,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public float mass = 1f;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (!isKinematic) velocity += mode == ForceMode.VelocityChange || mode == ForceMode.Acceleration ? force * Scale(mode) : force / mass * Scale(mode);

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         public RenderTexture targetTexture;
 
         /// <summary>The first enabled camera tagged MainCamera in the scene.</summary>
@@ -135,7 +134,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < rgba.Length; i++) rgba[i] = (byte)(i % 4 == 3 ? 255 : 0);
         }
-        public void Apply() { }
 
         public Color GetPixel(int x, int y)
         {

@@ -14,9 +14,7 @@ namespace UnityEngine
         public static float deltaTime { get { return 0.02f; } }
         public static float fixedDeltaTime { get { return 0.02f; } set { } }
         public static float time { get; private set; }
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return time; } }
         internal static void Advance() { time += deltaTime; frameCount++; }
         internal static void Reset() { time = 0; frameCount = 0; }
     }
@@ -64,7 +62,6 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool anyKey { get { return current.Count > 0; } }
-        public static bool anyKeyDown { get { return current.Any(k => !previous.Contains(k)); } }
 
         /// <summary>The keyboard's default axes: Horizontal (A/D, arrows), Vertical (W/S, arrows).</summary>
         public static float GetAxis(string axis)
@@ -98,8 +95,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; internal set; }
-        public static string loadedLevelName { get { return Host.CurrentScene; } }
-        public static bool isEditor { get { return false; } }
         public static void Quit() { Host.RequestQuit(); }
         public static void OpenURL(string url) { Host.OpenURL(url); }
         public static void LoadLevel(string name) { Host.RequestLoad(name, false, false); }
@@ -156,7 +151,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
@@ -175,7 +169,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -207,6 +200,5 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

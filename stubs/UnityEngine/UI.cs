@@ -48,7 +48,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
@@ -101,13 +100,11 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : MaskableGraphic
