@@ -150,7 +150,7 @@ namespace Example
         static string TextOf(GameObject go)
         {
             Text text = go.GetComponent<Text>();
-            if (text != null && text.enabled) return text.text;
+            if (text != null && text.enabled) return text.color.a * text.crossFadeAlpha < 0.01f ? string.Empty : text.text;
             TextMesh mesh = go.GetComponent<TextMesh>();
             return mesh != null ? mesh.text : null;
         }
@@ -165,7 +165,7 @@ namespace Example
 
         static string OneLine(string text) { return text.Replace("\n", " | ").TrimEnd(' ', '|'); }
 
-        /// <summary>Every active text and button, with its path.</summary>
+        /// <summary>Every active text that can be seen (not faded out) and every button, with its path.</summary>
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder();
