@@ -52,7 +52,6 @@ namespace UnityEngine
     {
         public NetworkPlayer sender { get; internal set; }
         public NetworkView networkView { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     public class NetworkView : Behaviour
@@ -281,7 +280,7 @@ namespace UnityEngine
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length == args.Length + 1)
                 {
-                    NetworkMessageInfo info = new NetworkMessageInfo { sender = sender, networkView = view, timestamp = Time.time };
+                    NetworkMessageInfo info = new NetworkMessageInfo { sender = sender, networkView = view };
                     call = args.Concat(new object[] { info }).ToArray();
                 }
                 try { m.Invoke(c, call); }
