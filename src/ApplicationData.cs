@@ -263,6 +263,7 @@ public class ApplicationData : MonoBehaviour
         string[] splitted = info.Split(new char[] { '|' });
         // Only field 4 (race time) is replaced.
         splitted[4] = level_race_time.ToString();
+        track_best_time = level_race_time;
         info = string.Empty;
         foreach (string s in splitted)
             info += s + "|";

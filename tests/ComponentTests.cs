@@ -432,6 +432,7 @@ namespace Tests
             if (fast) { drive.allow_drive = true; drive.input = new Vector2(0, 1); Host.Frames(60); }
             Assert.Equal(fast, car.currentSpeed >= 6);
             car.transform.rotation = Quaternion.Euler(0, heading, 0);
+            car.GetComponent<Rigidbody>().velocity = car.transform.rotation * car.GetComponent<Rigidbody>().velocity;
             Host.Frame();
             Assert.Equal(new Vector3(x, 0, z), car.transform.Find("CameraTarget").localPosition);
         }

@@ -357,9 +357,17 @@ namespace Tests
 
             Do("frames 160");
             ToPage2();
-            Do("click " + Buttons + "ButtonDriveAgain", "frames 5", "click " + C + "ImagePause", "frames 30");
+            Do("click " + Buttons + "ButtonDriveAgain", "frames 5");
+            Vector3 start = Car.transform.position;
+            WaitForGo();
+            Do("hold w 60", "click " + C + "ImagePause", "frames 30");
+            Assert.True(Car.transform.position.z > start.z + 3, "the car did not move");
             Do("click " + RestartRace, "frames 5");
             Assert.Equal((false, ApplicationData.PlayState.DRIVE, false), (ApplicationData.pause, ApplicationData.play_state, Drive.allow_drive));
+            Vector3 back = Car.transform.position;
+            Do("frames 60");                             // back at the start, standing
+            Assert.Equal(back, Car.transform.position);
+            Assert.InRange(back.z, start.z, start.z + 1);
         }
 
         // ---- job 15: saved tracks ----
@@ -394,7 +402,8 @@ namespace Tests
             Assert.Equal((ApplicationData.PlayState.DRIVE, false), (ApplicationData.play_state, Shown(C + "Build")));
         }
 
-        /// <summary>Racing a saved track: only a faster run replaces its best time.</summary>
+        /// <summary>Racing a saved track: only a faster run replaces its best time, also against the
+        /// best just set when the track is driven again slower.</summary>
         [Theory]
         [InlineData(60f, true)]
         [InlineData(1f, false)]
@@ -411,6 +420,15 @@ namespace Tests
             float run = ApplicationData.level_race_time;
             Assert.InRange(run, 1.5f, 3f);
             Assert.Equal((faster, ""), (Shown(Page2 + "TextBestTime"), Text(Page2 + "TextScore")));
+
+            Do("click " + Buttons + "ButtonDriveAgain");
+            WaitForGo();
+            Do("frames 30");
+            Host.SetKey(KeyCode.W, true);
+            for (int i = 0; i < 800 && ApplicationData.play_state != ApplicationData.PlayState.SCORE; i++) Host.Frame();
+            Host.SetKey(KeyCode.W, false);
+            Assert.True(ApplicationData.level_race_time > run, "not slower");
+            Assert.False(Shown(Page2 + "TextBestTime"));
             ApplicationData.LoadTrack(1, false);
             Assert.Equal(faster ? run : best, ApplicationData.level_race_time);
         }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's sample assets: the car controller (UnitySampleAssets.Vehicles.Car.CarController
 // and CarAudio) and the namespace UnitySampleAssets.CrossPlatformInput. CarController.Move drives the
-// car's Rigidbody directly: it speeds up, brakes, reverses and turns; the handbrake stops it.
+// car's Rigidbody directly: it speeds up, brakes, reverses and turns; the handbrake stops it. The speed
+// is read from the Rigidbody, so whatever sets its velocity (reset, respawn, pause) sets the car's speed.
 using UnityEngine;
 
 namespace UnitySampleAssets.Vehicles.Car
@@ -13,16 +14,19 @@ namespace UnitySampleAssets.Vehicles.Car
         public float brake = 30f;
         public float turnSpeed = 120f;
         public bool handbreak;
-        float speed;
 
         /// <summary>Signed speed along the car's forward axis.</summary>
-        public float CurrentSpeed { get { return speed; } }
+        public float CurrentSpeed
+        {
+            get { Rigidbody body = GetComponent<Rigidbody>(); return body == null ? 0f : Vector3.Dot(body.velocity, transform.forward); }
+        }
 
         public void Move(float steer, float accel)
         {
             float dt = Time.fixedDeltaTime;
             steer = Mathf.Clamp(steer, -1f, 1f);
             accel = Mathf.Clamp(accel, -1f, 1f);
+            float speed = CurrentSpeed;
             if (handbreak && accel == 0f)
                 speed = 0f;
             else if (accel != 0f && (speed == 0f || Mathf.Sign(accel) == Mathf.Sign(speed)))
