@@ -15,13 +15,11 @@ namespace Example
     {
         public const string Help = "commands: frames N | key K | hold K N | click PATH | type PATH TEXT | slide PATH VALUE | stick NAME AXIS VALUE | screen | show PATH | wait PATH TEXT N | quit";
 
-        /// <summary>Starts the game in its splash scene and runs it until the main menu shows.</summary>
+        /// <summary>Starts the game in its splash scene; the player's commands run it on.</summary>
         public static void Start()
         {
             Scenes.Register();
             Host.Start("Splash");
-            for (int i = 0; i < 1000 && Host.CurrentScene != "MainMenu"; i++) Host.Frame();
-            Host.Frames(2);
         }
 
         public static string Run(string line)
@@ -156,11 +154,12 @@ namespace Example
         }
 
         /// <summary>A UI object moved left, right or above the 1280x800 screen (a panel scrolled
-        /// away, the other score page); lists run on below it and stay reachable.</summary>
+        /// away, the other score page); lists run on below it and stay reachable. A panel that
+        /// settles a hair short of the left edge has arrived there.</summary>
         static bool OffScreen(GameObject go)
         {
             Vector3 p = go.transform.position;
-            return go.transform is RectTransform && (p.x < 0 || p.x >= UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
+            return go.transform is RectTransform && (p.x < -0.5f || p.x >= UnityEngine.Screen.width || p.y > UnityEngine.Screen.height);
         }
 
         static string OneLine(string text) { return text.Replace("\n", " | ").TrimEnd(' ', '|'); }
@@ -197,6 +196,8 @@ namespace Example
             if (text != null) sb.AppendLine("text: " + OneLine(text));
             Graphic graphic = go.GetComponent<Graphic>();
             if (graphic != null) sb.AppendLine("alpha: " + (graphic.color.a * graphic.crossFadeAlpha).ToString("0.##", CultureInfo.InvariantCulture));
+            RawImage image = go.GetComponent<RawImage>();
+            if (image != null) sb.AppendLine("texture: " + (image.texture != null ? image.texture.width + "x" + image.texture.height : "none"));
             Renderer renderer = go.GetComponent<Renderer>();
             if (renderer != null) sb.AppendLine("renderer: " + (renderer.enabled ? "on" : "off") + (renderer.sharedMaterial != null ? ", material " + renderer.sharedMaterial.name : string.Empty));
             sb.Append("children: " + string.Join(", ", Children(go.transform).Select(t => t.name + (t.gameObject.activeSelf ? string.Empty : " (inactive)"))));

@@ -291,7 +291,7 @@ namespace Tests
         [InlineData(false)]
         public void RestartDriveAgainThenNextLevelOrExit(bool next)
         {
-            Shell.Start();
+            StartGame();
             Do("click " + M + "MainMenu/ButtonCampain", "click " + M + "Campain/ButtonPlay", "frames 10");
             Keys("aaa");
             Race();
@@ -378,7 +378,7 @@ namespace Tests
         public void NewTrackIsSavedWithItsThumbnailAndRacesFromTheList()
         {
             new CampainData { level = 2 }.Save();        // campaign level 1 passed
-            Shell.Start();
+            StartGame();
             Do("click " + M + "MainMenu/ButtonTracks", "frames 3", "click " + M + "Levels/List/LevelEntry(Clone)[0]", "frames 3");
             Assert.Equal("Level 1, 0 Tracks", Text(M + "Tracks/TextLevel"));
             Do("click " + M + "Tracks/ButtonNewTrack", "frames 10");

@@ -30,7 +30,7 @@ namespace Tests
         protected static string Entry(int i) { return M + "Levels/List/LevelEntry(Clone)[" + i + "]/"; }
         protected static string TrackEntry(string menu, int i) { return M + menu + "/List/TrackEntry(Clone)[" + i + "]/"; }
         protected static void OpenMenu(string button) { Do(M + "MainMenu/" + button, "frames 5"); }
-        protected static void StartIn(string button) { Shell.Start(); OpenMenu(button); }
+        protected static void StartIn(string button) { StartGame(); OpenMenu(button); }
         /// <summary>The loading screen names the level, then it loads.</summary>
         protected static void Loads(string level) { Assert.StartsWith(level + " ", Text(Loading + "TextInfo")); Do("frames 10"); }
 
@@ -67,9 +67,8 @@ namespace Tests
         [InlineData(false)]   // or five seconds
         public void SplashGoesOnToTheMainMenu(bool press_key)
         {
-            Scenes.Register();
-            Host.Start("Splash");
-            Assert.Equal("Press any key", Text("/Splash/Canvas/TextPressAnyKey"));
+            Shell.Start();
+            Assert.Equal("/Splash/Canvas/TextPressAnyKey: Press any key", Shell.Screen());
             Do("key space", "frames 40");   // a key in the first second is ignored
             Assert.Equal("Splash", Host.CurrentScene);
             Do(press_key ? "frames 10" : "frames 220");
@@ -81,7 +80,7 @@ namespace Tests
         [Fact]
         public void MainMenuOpensEachMenuAndTheBackKeyReturns()
         {
-            Shell.Start();
+            StartGame();
             foreach (var (button, shows) in new[] { ("ButtonCampain", "Campain/ButtonPlay"), ("ButtonTracks", "Levels/List"),
                 ("ButtonFavorits", "Favorits/TextLevel"), ("ButtonOptions", "Options/ButtonAudio"), ("ButtonMultiplayer", "MultiplayerMain/ButtonServer") })
             {
@@ -157,7 +156,7 @@ namespace Tests
         public void ChosenCarIsKeptAndDriven()
         {
             const string Cars = M + "MainMenu/Cars/";
-            Shell.Start();
+            StartGame();
             Do(Cars + "ButtonNextCar");
             Assert.Equal("Car2", CarShown(Cars));
             Do(Cars + "ButtonPreviousCar", Cars + "ButtonPreviousCar");
@@ -171,7 +170,7 @@ namespace Tests
             Assert.Equal("Car3", CarShown(Cars));
             Do(M + "MainMenu/ButtonCampain", Cp + "ButtonPlay", "frames 10");
             Assert.Equal("Car3", CarShown("/Level/GameControl/Car/"));
-            Restart(); Shell.Start();
+            Restart(); StartGame();
             Assert.Equal("Car3", CarShown(Cars));
         }
     }
@@ -216,9 +215,10 @@ namespace Tests
             if (!second_page) return;
             Do("frames 60");   // opens on the last page
             Assert.Equal(-1280f, Shell.Resolve(Stats).transform.localPosition.x, 0);
-            Do(Cp + "ButtonLeft", "frames 60");
+            Assert.Contains(Stats + "Page1/TextLevel (off-screen): 1 | 2 | 3 | 4 | 5", Shell.Screen());
+            Do(Cp + "ButtonLeft", "frames 200");
             Assert.Equal((false, true), PageArrows());
-            Assert.Equal(0f, Shell.Resolve(Stats).transform.localPosition.x, 0);
+            Assert.Contains(Stats + "Page1/TextLevel: 1 | 2 | 3 | 4 | 5", Shell.Screen());
             Do(Cp + "ButtonRight");
             Assert.Equal((true, false), PageArrows());
         }
@@ -226,7 +226,7 @@ namespace Tests
         [Fact]
         public void LevelLoadsWithProgressAndLeavingItUnloadsIt()
         {
-            Shell.Start();
+            StartGame();
             Do(M + "MainMenu/ButtonCampain", Cp + "ButtonPlay");
             Assert.Equal("Level 1   Tutorial Level, 0 Bonus Fields", Text(Loading + "TextInfo"));
             List<float> progress = new List<float>();
@@ -323,8 +323,8 @@ namespace Tests
             string e0 = TrackEntry("Tracks", 0), e1 = TrackEntry("Tracks", 1);
             Assert.Equal("Level 1, 2 Tracks", Text(M + "Tracks/TextLevel"));
             Assert.Equal(("3300", "00:14:25", "2800", "00:16:50"), (Text(e0 + "TextCosts"), Text(e0 + "TextTime"), Text(e1 + "TextCosts"), Text(e1 + "TextTime")));
-            Assert.Equal(4, Get<RawImage>(e0 + "TrackImage").texture.width);   // the thumbnail
-            Assert.Null(Get<RawImage>(e1 + "TrackImage").texture);
+            Assert.Contains("texture: 4x2", Shell.Run("show " + e0 + "TrackImage"));   // the thumbnail
+            Assert.Contains("texture: none", Shell.Run("show " + e1 + "TrackImage"));
             Do(e1 + "ButtonFavorit");
             Assert.Equal((false, true), (Shown(e0 + "ImageFavorit"), Shown(e1 + "ImageFavorit")));
             Do(e0 + "ButtonDelete");

@@ -32,7 +32,7 @@ namespace Tests
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            Run("frames 1");
+            Run("frames 50", "key space", "frames 1");
         }
 
         /// <summary>Runs the commands in the other game and returns what it printed.</summary>
@@ -103,7 +103,7 @@ namespace Tests
 
         void HostGame(string name)
         {
-            Shell.Start();
+            StartGame();
             Run("click /MainMenu/Canvas/MainMenu/ButtonMultiplayer", "frames 2", "click " + Multi + "/ButtonServer");
             Assert.NotNull(Shell.Resolve(Multi + "/TextNameError"));
             Run("type " + Multi + "/InputPlayerName " + name, "click " + Multi + "/ButtonServer", "frames 2");
@@ -199,7 +199,7 @@ namespace Tests
         [Fact]
         public void JoiningRefusesBadAddressesAndOtherVersionsAndSeesDisconnects()
         {
-            Shell.Start();
+            StartGame();
             string join = Multi + "/Join/";
             Run("click /MainMenu/Canvas/MainMenu/ButtonMultiplayer", "frames 2", "type " + Multi + "/InputPlayerName Bob", "click " + Multi + "/ButtonJoin", "frames 2");
             Run("type " + join + "InputServerIP nowhere", "click " + join + "ButtonConnect");

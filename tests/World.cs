@@ -35,6 +35,14 @@ namespace Tests
                 field.Key.SetValue(null, field.Value is IList list ? Activator.CreateInstance(list.GetType()) : field.Value);
         }
 
+        /// <summary>The example's start as a player goes on from it: the splash, its first second,
+        /// then a key into the main menu.</summary>
+        protected static void StartGame()
+        {
+            Example.Shell.Start();
+            foreach (string line in new[] { "frames 50", "key space", "frames 1" }) Assert.Equal(string.Empty, Example.Shell.Run(line));
+        }
+
         public virtual void Dispose()
         {
             Host.Reset();
