@@ -413,10 +413,9 @@ namespace Tests
             ApplicationData.current_level = 1;
             ApplicationData.level_race_time = best;
             ApplicationData.SaveTrack(false, "3|0,0,0,0,0|0,0,10,0,0|0,0,20,0,0");
+            void FullSpeedToScore() { Host.SetKey(KeyCode.W, true); for (int i = 0; i < 800 && ApplicationData.play_state != ApplicationData.PlayState.SCORE; i++) Host.Frame(); Host.SetKey(KeyCode.W, false); }
             StartLevel(ApplicationData.GameMode.TRACK_RACE, 1);
-            Host.SetKey(KeyCode.W, true);                // full speed from GO
-            for (int i = 0; i < 800 && ApplicationData.play_state != ApplicationData.PlayState.SCORE; i++) Host.Frame();
-            Host.SetKey(KeyCode.W, false);
+            FullSpeedToScore();                          // full speed from GO
             float run = ApplicationData.level_race_time;
             Assert.InRange(run, 1.5f, 3f);
             Assert.Equal((faster, ""), (Shown(Page2 + "TextBestTime"), Text(Page2 + "TextScore")));
@@ -424,9 +423,7 @@ namespace Tests
             Do("click " + Buttons + "ButtonDriveAgain");
             WaitForGo();
             Do("frames 30");
-            Host.SetKey(KeyCode.W, true);
-            for (int i = 0; i < 800 && ApplicationData.play_state != ApplicationData.PlayState.SCORE; i++) Host.Frame();
-            Host.SetKey(KeyCode.W, false);
+            FullSpeedToScore();
             Assert.True(ApplicationData.level_race_time > run, "not slower");
             Assert.False(Shown(Page2 + "TextBestTime"));
             ApplicationData.LoadTrack(1, false);

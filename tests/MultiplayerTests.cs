@@ -32,7 +32,7 @@ namespace Tests
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            Run("frames 50", "key space", "frames 1");
+            Run(World.PastSplash);
         }
 
         /// <summary>Runs the commands in the other game and returns what it printed.</summary>

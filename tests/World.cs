@@ -35,12 +35,14 @@ namespace Tests
                 field.Key.SetValue(null, field.Value is IList list ? Activator.CreateInstance(list.GetType()) : field.Value);
         }
 
-        /// <summary>The example's start as a player goes on from it: the splash, its first second,
-        /// then a key into the main menu.</summary>
+        /// <summary>What a player types past the splash: its first second, then a key into the main menu.</summary>
+        internal static readonly string[] PastSplash = { "frames 50", "key space", "frames 1" };
+
+        /// <summary>The example's start as a player goes on from it.</summary>
         protected static void StartGame()
         {
             Example.Shell.Start();
-            foreach (string line in new[] { "frames 50", "key space", "frames 1" }) Assert.Equal(string.Empty, Example.Shell.Run(line));
+            foreach (string line in PastSplash) Assert.Equal(string.Empty, Example.Shell.Run(line));
         }
 
         public virtual void Dispose()
