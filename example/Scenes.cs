@@ -186,7 +186,7 @@ namespace Example
             llc.MainMenuCanvas = canvas;
 
             GameObject net = Root("NetworkController", "Keep");
-            net.AddComponent<NetworkController>();
+            net.AddComponent<NetworkController>().player_list = new string[0];   // a serialized array is never null
             net.AddComponent<NetworkView>();
 
             GameObject events = Root("EventSystem", "Keep");

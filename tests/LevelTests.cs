@@ -345,12 +345,15 @@ namespace Tests
             Keys("aaa");
             WaitForGo();
             Host.SetKey(KeyCode.W, true);
-            Do("frames 20", "click " + C + "ImagePause", "frames 30");
+            Do("frames 20");
+            float speed = Car.currentSpeed;
+            Do("click " + C + "ImagePause", "frames 30");
             Vector3 stopped = Car.transform.position;
             string clock = Text(C + "Drive/TextTime");
             Do("frames 250");                            // 5 s of pause
             Assert.Equal((stopped, clock), (Car.transform.position, Text(C + "Drive/TextTime")));
             Do("click " + Pause + "ButtonResume");
+            Assert.InRange(Car.currentSpeed, speed, speed + 1);      // it goes on at the speed it had
             for (int i = 0; i < 300 && Drive.allow_drive; i++) Host.Frame();
             Host.SetKey(KeyCode.W, false);
             Assert.InRange(ApplicationData.level_race_time, 1.5f, 3.5f);   // the pause is no race time
@@ -364,10 +367,9 @@ namespace Tests
             Assert.True(Car.transform.position.z > start.z + 3, "the car did not move");
             Do("click " + RestartRace, "frames 5");
             Assert.Equal((false, ApplicationData.PlayState.DRIVE, false), (ApplicationData.pause, ApplicationData.play_state, Drive.allow_drive));
-            Vector3 back = Car.transform.position;
+            Assert.Equal(start, Car.transform.position);
             Do("frames 60");                             // back at the start, standing
-            Assert.Equal(back, Car.transform.position);
-            Assert.InRange(back.z, start.z, start.z + 1);
+            Assert.Equal(start, Car.transform.position);
         }
 
         // ---- job 15: saved tracks ----

@@ -18,6 +18,8 @@ namespace Tests
     {
         readonly Process process;
         readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+        /// <summary>What the other game logged (Debug goes to its standard error).</summary>
+        public readonly ConcurrentQueue<string> Log = new ConcurrentQueue<string>();
         readonly string data = Path.Combine(Path.GetTempPath(), "racetests", Guid.NewGuid().ToString("N"));
 
         public Peer()
@@ -29,7 +31,7 @@ namespace Tests
             foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Example.dll"), "--data", data }) info.ArgumentList.Add(arg);
             process = Process.Start(info);
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
-            process.ErrorDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) Log.Enqueue(e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             Run(World.PastSplash);
@@ -120,6 +122,7 @@ namespace Tests
             HostGame("Alice");
             peer = new Peer();
             Assert.Contains("ok", peer.Run(Join("Alice")));
+            Assert.DoesNotContain(peer.Log, line => line.StartsWith("Exception"));
             Run("click " + Multi + "/Server/ButtonBuildNDrive", "click " + Multi + "/Server/BuildNDriveMenu/ButtonNewGame", "frames 2",
                 "click " + Multi + "/Server/LevelList/LevelEntry(Clone)[0]");
             Assert.Equal("2 Players: | Alice* | Alice (2)", Lines(Lobby + "/TextPlayerList"));

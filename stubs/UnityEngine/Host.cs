@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<Object> pending_destroy = new List<Object>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<SceneLoad> pending_loads = new List<SceneLoad>();
+        static readonly List<UI.Button> pending_clicks = new List<UI.Button>();
         static readonly Dictionary<string, Object[]> resources = new Dictionary<string, Object[]>();
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
         static List<GameObject> building;
@@ -55,6 +56,7 @@ namespace UnityEngine
             Broadcast("FixedUpdate");
             Physics.Step();
             RunStarts();
+            RunClicks();
             Broadcast("Update");
             RunCoroutines(false);
             RunStarts();
@@ -86,12 +88,22 @@ namespace UnityEngine
             return obj;
         }
 
-        /// <summary>Clicks a uGUI button as a player would: only an active, interactable one.</summary>
+        /// <summary>Clicks a uGUI button as a player would: only an active, interactable one. The
+        /// click is handled in the next frame's Update, as the EventSystem does.</summary>
         public static bool Click(UI.Button button)
         {
-            if (!button || !button.isActiveAndEnabled || !button.interactable) return false;
-            button.onClick.Invoke();
+            if (!Clickable(button)) return false;
+            pending_clicks.Add(button);
             return true;
+        }
+
+        static bool Clickable(UI.Button button) { return button && button.isActiveAndEnabled && button.interactable; }
+
+        static void RunClicks()
+        {
+            List<UI.Button> clicks = pending_clicks.ToList();
+            pending_clicks.Clear();
+            foreach (UI.Button button in clicks.Where(Clickable)) button.onClick.Invoke();
         }
 
         /// <summary>Asks every active behaviour to draw its gizmos (as the editor's scene view does).</summary>
@@ -100,7 +112,7 @@ namespace UnityEngine
         /// <summary>Forgets the whole world: objects, scenes, time, keys, prefs cache (for tests).</summary>
         public static void Reset()
         {
-            objects.Clear(); coroutines.Clear(); pending_destroy.Clear(); pending_loads.Clear();
+            objects.Clear(); coroutines.Clear(); pending_destroy.Clear(); pending_loads.Clear(); pending_clicks.Clear();
             scenes.Clear(); resources.Clear(); OpenedURLs.Clear();
             QuitRequested = false; Quit = null; URLOpened = null; BeforeFrame = null; CurrentScene = null;
             Network.Reset();

@@ -50,7 +50,13 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool isKinematic;
+        bool kinematic;
+        /// <summary>Made kinematic, a body is put to sleep with its velocities set to 0, as in PhysX.</summary>
+        public bool isKinematic
+        {
+            get { return kinematic; }
+            set { if (value) { velocity = Vector3.zero; angularVelocity = Vector3.zero; } kinematic = value; }
+        }
         public float mass = 1f;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
