@@ -45,7 +45,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
         public static void Destroy(Object obj) { if (obj) Host.DestroyLater(obj); }
-        public static void Destroy(Object obj, float t) { if (obj) Host.DestroyLater(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
