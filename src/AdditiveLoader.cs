@@ -32,7 +32,7 @@ public class AdditiveLoader : MonoBehaviour
     {
         if (!loaded)
         {
-            Application.LoadLevelAdditive("Level001");
+            Application.LoadLevelAdditive(scene);
             loaded = true;
         }
 

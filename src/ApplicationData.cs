@@ -265,8 +265,8 @@ public class ApplicationData : MonoBehaviour
         splitted[4] = level_race_time.ToString();
         track_best_time = level_race_time;
         info = string.Empty;
-        foreach (string s in splitted)
-            info += s + "|";
+        for (int i = 0; i < splitted.Length - 1; i++)
+            info += splitted[i] + "|";
         PlayerPrefs.SetString(track_name + "_info", Encrypt(info));
         PlayerPrefs.Save();
     }

@@ -96,9 +96,9 @@ public class CampainData
 
     public void Reset()
     {
-        // Keys are encrypted the same way as when written, so the same strings are found.
+        // Keys are given in the form they were written in (CampainCompleted plain), so the same strings are found.
         // unlocked_levels is not deleted here.
         PlayerPrefs.DeleteKey(ApplicationData.Encrypt("CampainData"));
-        PlayerPrefs.DeleteKey(ApplicationData.Encrypt("CampainCompleted"));
+        PlayerPrefs.DeleteKey("CampainCompleted");
     }
 }

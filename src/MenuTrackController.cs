@@ -188,7 +188,7 @@ public class MenuTrackController : MonoBehaviour {
         bool found = false;
         foreach (Track Track in Tracks)
         {
-            if (Track.level_number == level && Track.race_time < best_time)
+            if (Track.level_number == level && Track.race_time > 0 && Track.race_time < best_time)
             {
                 best_time = Track.race_time;
                 found = true;

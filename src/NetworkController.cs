@@ -246,7 +246,7 @@ public class NetworkController : MonoBehaviour
 
             foreach (NetworkPlayerData p in NetworkPlayers)
             {
-                if(p.player_name == player_name)
+                if(p.player_name == player_name || p.player_name.StartsWith(player_name + " ("))
                 {
                     double_names++;
                 }
@@ -870,7 +870,7 @@ public class NetworkController : MonoBehaviour
 
     private void GetRaceResult(ref string names, ref string points, ref string rank)
     {
-        for (int i = 1; i <= 3; i++)
+        for (int i = 1; i <= NetworkPlayers.Count; i++)
         {
             foreach (NetworkPlayerData p in NetworkPlayers)
             {

@@ -133,7 +133,7 @@ public class ScorePage1Controller : MonoBehaviour {
 					}
 			}
 			ApplicationData.level_build_bonus_points = c * levelController.bonusPoints;
-			BonusScore.text = "Bonus " + BonusFields.Length + "/" + c.ToString() + "\n" + "+" + ApplicationData.level_build_bonus_points + " Points";
+			BonusScore.text = "Bonus " + c.ToString() + "/" + BonusFields.Length + "\n" + "+" + ApplicationData.level_build_bonus_points + " Points";
 		}
 
 		

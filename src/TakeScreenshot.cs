@@ -47,6 +47,8 @@ public class TakeScreenshot : MonoBehaviour {
 		camera.targetTexture = null;
 		
 		byte[] bytes = renderedTexture.EncodeToJPG();
+		Destroy(renderedTexture);
+		Destroy(screenTexture);
 		
 		string filename;
 		string directory;

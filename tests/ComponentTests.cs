@@ -73,12 +73,13 @@ namespace Tests
         }
 
         [Fact]
-        public void AdditiveLoaderAddsLevel001OnceBesideItselfAndEscapeQuits()
+        public void AdditiveLoaderAddsTheNextLevelOnceBesideItselfAndEscapeQuits()
         {
-            GameScenes();
+            ApplicationData.current_level = 2;   // level 2 played: the next is Level003
+            Host.RegisterScene("Level003", () => Node("Level003"));
             Run(() => { Text t = Add<Text>("Loading"); t.gameObject.AddComponent<AdditiveLoader>().loading = t; }, 3);
-            Assert.Equal((true, 1, "Test"), (ApplicationData.use_additive_loader, ApplicationData.current_level, Host.CurrentScene));
-            Assert.Single(Object.FindObjectsOfType<LevelController>());
+            Assert.Equal((true, 3, "Test"), (ApplicationData.use_additive_loader, ApplicationData.current_level, Host.CurrentScene));
+            Assert.Single(Object.FindObjectsOfType<GameObject>(), g => g.name == "Level003");
             Assert.NotNull(GameObject.Find("/Loading"));
             Assert.False(Host.QuitRequested);
             Press(KeyCode.Escape);

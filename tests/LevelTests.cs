@@ -211,6 +211,23 @@ namespace Tests
             Assert.InRange(ApplicationData.level_race_time, 11f, 20f);   // the 10 s wait counts
         }
 
+        [Fact]
+        public void ACarDeadFarAlongTheRoadRespawnsOnAStraightElevenPiecesBack()
+        {
+            StartLevel();
+            Keys("aws" + new string('a', 13) + "qqswasq" + new string('a', 13));   // west 13 pieces, back east to the finish
+            BoxCollider river = ComponentStage.Box("River", new Vector3(-125, 0, 10), new Vector3(4, 4, 30));
+            (river.isTrigger, river.gameObject.tag) = (true, "Die");
+            WaitForGo();
+            Do("hold w 40", "hold left 37");
+            Host.SetKey(KeyCode.W, true);
+            for (int i = 0; i < 400 && !ApplicationData.died; i++) Host.Frame();
+            Host.SetKey(KeyCode.W, false);
+            Assert.True(ApplicationData.died && Car.transform.position.x < -120);
+            Do("frames 510");
+            Assert.Equal(("(-20.0, 0.0, 10.0)", 270), (Car.transform.position.ToString(), Mathf.RoundToInt(Car.transform.eulerAngles.y)));   // facing west
+        }
+
         // ---- job 12: score screens ----
 
         [Fact]

@@ -301,11 +301,11 @@ namespace Tests
         public void LevelListShowsTracksBestPriceAndBestTimePerLevel()
         {
             Campaign(3);
-            Track(1, 3300, 14.25f); Track(1, 2800, 16.5f); Track(2, 5000, 65.5f);
+            Track(1, 3300, 14.25f); Track(1, 2800, 16.5f); Track(2, 5000, 65.5f); Track(2, 6000, 0f);   // built, never raced
             StartIn("ButtonTracks");
             string[] Row(int i) => new[] { "TextTracks", "TextBestPrice", "TextBestTime" }.Select(t => Text(Entry(i) + t)).ToArray();
             Assert.Equal(new[] { "2", "2800", "00:14:25" }, Row(0));   // cheapest and fastest of two tracks
-            Assert.Equal(new[] { "1", "5000", "01:05:50" }, Row(1));
+            Assert.Equal(new[] { "2", "5000", "01:05:50" }, Row(1));
             Assert.Equal(new[] { "0", "0", "--:--:--" }, Row(2));
             Assert.Equal(new[] { false, false, false, true }, Enumerable.Range(0, 4).Select(i => Shown(Entry(i) + "ImageLocked")));
         }

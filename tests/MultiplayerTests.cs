@@ -65,12 +65,13 @@ namespace Tests
         const string Multi = "/MainMenu/Canvas/MultiplayerMain";
         const string Lobby = Multi + "/LobbyServer";
         const string Window = "/Level/GameControl/Canvas/";
-        Peer peer, peer2;
+        Peer peer, peer2, peer3;
 
         public override void Dispose()
         {
             peer?.Dispose();
             peer2?.Dispose();
+            peer3?.Dispose();
             base.Dispose();
         }
 
@@ -88,7 +89,7 @@ namespace Tests
             for (int i = 0; i < frames && !done(); i++)
             {
                 Host.Frame();
-                if (i % 5 == 0) { peer?.Run("frames 5"); peer2?.Run("frames 5"); }
+                if (i % 5 == 0) { peer?.Run("frames 5"); peer2?.Run("frames 5"); peer3?.Run("frames 5"); }
             }
             Assert.True(done());
         }
@@ -153,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RaceOnlyOverFavouritesWithThreePlayers()
+        public void RaceOnlyOverFavouritesWithFourPlayers()
         {
             ApplicationData.current_level = 1;
             for (int i = 0; i < 2; i++)
@@ -167,6 +168,8 @@ namespace Tests
             peer.Run(Join("Bob"));
             peer2 = new Peer();
             peer2.Run(Join("Carol"));
+            peer3 = new Peer();
+            peer3.Run(Join("Dave"));
             string select = Multi + "/Server/RaceSelectTracks/";
             Run("click " + Multi + "/Server/ButtonRaceOnly", "click " + Multi + "/Server/RaceOnlyMenu/ButtonNewGame", "frames 3",
                 "click " + select + "ListFavorites/TrackEntryAdd(Clone)[0]/ButtonAdd", "click " + select + "ListFavorites/TrackEntryAdd(Clone)[1]/ButtonAdd");
@@ -176,16 +179,18 @@ namespace Tests
 
             Run("click " + Lobby + "/ButtonStartGame");
             Until(() => Text(Window + "MultiplayerWindow/TextGameStartInfo")?.Contains("Track 1/2") == true);
-            Assert.Contains("1st Place ... 2 Points", Text(Window + "MultiplayerWindow/TextGameStartInfo"));
+            Assert.Contains("1st Place ... 3 Points", Text(Window + "MultiplayerWindow/TextGameStartInfo"));
             Until(() => Shell.Resolve(Window + "MultiplayerWindow") == null);
             Assert.Null(Shell.Resolve(Window + "Build/ButtonStraight"));
-            Run("frames 300", "hold w 150");
+            Until(() => GameObject.Find("/Level/GameControl/Main Camera").GetComponent<ControlDrive>().allow_drive);
+            foreach (Peer other in new[] { peer, peer2, peer3 }) other.Run("hold w 200");   // all finish, Alice last
+            Run("hold w 150");
             Until(() => Shell.Resolve(Window + "RaceResultWindow") != null);
-            Assert.Equal("Race points | +2", Lines(Window + "RaceResultWindow/TextPoints"));
-            Assert.Equal(" | 1. | -. | -.", Lines(Window + "RaceResultWindow/TextRank"));
+            Assert.Equal("Page 1/2 | Bob | Carol | Dave | Alice", Lines(Window + "RaceResultWindow/TextNames"));
+            Assert.Equal("Race points | +3 | +2 | +1 | +0", Lines(Window + "RaceResultWindow/TextPoints"));
+            Assert.Equal(" | 1. | 2. | 3. | 4.", Lines(Window + "RaceResultWindow/TextRank"));
             Until(() => Text(Window + "RaceResultWindow/TextNames").StartsWith("Page 2/2"), 300);
-            Assert.Equal(" | 1. | 2.", Lines(Window + "RaceResultWindow/TextRank"));
-            Assert.Equal("Overall points | 2 | 0 | 0", Lines(Window + "RaceResultWindow/TextPoints"));
+            Assert.Equal("Overall points | 3 | 2 | 1 | 0", Lines(Window + "RaceResultWindow/TextPoints"));
 
             Run("click " + Window + "RaceResultWindow/ButtonsServerRace/ButtonNextTrack");
             Until(() => Text(Window + "MultiplayerWindow/TextGameStartInfo")?.Contains("Track 2/2 Last Track!") == true);
@@ -194,7 +199,7 @@ namespace Tests
             Until(() => Shell.Resolve(Window + "RaceResultWindow/ButtonsServerRaceEnd/ButtonLobby") != null);
             Assert.Equal("Track 2/2 - Game Completed", Text(Window + "RaceResultWindow/TextGameInfo"));
             Run("click " + Window + "RaceResultWindow/ButtonsServerRaceEnd/ButtonLobby", "frames 5");
-            Assert.Equal("Points | 4 | 0 | 0", Lines(Lobby + "/TextPlayerPoints"));
+            Assert.Equal("Points | 3 | 3 | 2 | 1", Lines(Lobby + "/TextPlayerPoints"));
             Run("click " + Lobby + "/ButtonStartGame");
             Assert.Equal("0", GameObject.Find("/NetworkController").GetComponent<NetworkController>().player_points[0]);
         }

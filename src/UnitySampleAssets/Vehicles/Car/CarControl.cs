@@ -369,7 +369,7 @@ namespace UnitySampleAssets.Vehicles.Car
 					}
 					return;
 				}
-				
+				dist1 = dist2;
 			}
 			respawn_position = init_position;
 			respawn_rotation = init_rotation;
