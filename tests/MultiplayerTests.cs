@@ -198,6 +198,8 @@ namespace Tests
             Run("frames 300", "hold w 150");
             Until(() => Shell.Resolve(Window + "RaceResultWindow/ButtonsServerRaceEnd/ButtonLobby") != null);
             Assert.Equal("Track 2/2 - Game Completed", Text(Window + "RaceResultWindow/TextGameInfo"));
+            Until(() => Text(Window + "RaceResultWindow/TextNames").StartsWith("Page 2/2"), 300);
+            Assert.Equal(" | 1. |  | 3. | 4.", Lines(Window + "RaceResultWindow/TextRank"));   // Alice and Bob tie on 3
             Run("click " + Window + "RaceResultWindow/ButtonsServerRaceEnd/ButtonLobby", "frames 5");
             Assert.Equal("Points | 3 | 3 | 2 | 1", Lines(Lobby + "/TextPlayerPoints"));
             Run("click " + Lobby + "/ButtonStartGame");
