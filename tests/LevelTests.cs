@@ -9,9 +9,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 9-15 in a level as the example lays it out (start at the origin, finish three
-    /// straights ahead, bonus field at (0,0,10), InvalidQuad at (10,0,0), bridge at (-10,0,0), rock at
-    /// (12,0,20), die zone at (0,0,-30)), played with the keys, sticks and clicks a player types.</summary>
+    /// <summary>Building, driving, damage, score, pause and saved tracks in a level as the example
+    /// lays it out (start at the origin, finish three straights ahead, bonus field at (0,0,10),
+    /// InvalidQuad at (10,0,0), bridge at (-10,0,0), rock at (12,0,20), die zone at (0,0,-30)),
+    /// played with the keys, sticks and clicks a player types.</summary>
     public class LevelTests : World
     {
         const string G = "/Level/GameControl/", C = G + "Canvas/", M = "/MainMenu/Canvas/", Pause = C + "Pause/ImagePauseBG/";
@@ -53,7 +54,7 @@ namespace Tests
         static void Race(int late = 0) { WaitForGo(); Do("frames " + late, "hold w 150", "frames 160"); }
         static void ToPage2() { Do("click " + Page1 + "ImageNextPage", "frames 30"); }
 
-        // ---- job 9: building ----
+        // ---- building ----
 
         [Fact]
         public void BuildingChargesEachPieceLightsTheBonusAndStartsTheDriveAtTheFinish()
@@ -109,7 +110,7 @@ namespace Tests
             if (wrong != null) Assert.Equal(1, Count(wrong));
         }
 
-        // ---- job 10: driving ----
+        // ---- driving ----
 
         /// <summary>Keys or the touch sticks: the camera settles, 3-2-1-GO, the car holds still until
         /// GO, drives into the finish, the clock stops, two fireworks, the score after 3 s.</summary>
@@ -168,7 +169,7 @@ namespace Tests
             Assert.InRange(view.x, 45, 65);
         }
 
-        // ---- job 11: damage, death, respawn ----
+        // ---- damage, death, respawn ----
 
         [Fact]
         public void TheRockDamagesTheCarThatHitsIt()
@@ -228,7 +229,7 @@ namespace Tests
             Assert.Equal(("(-20.0, 0.0, 10.0)", 270), (Car.transform.position.ToString(), Mathf.RoundToInt(Car.transform.eulerAngles.y)));   // facing west
         }
 
-        // ---- job 12: score screens ----
+        // ---- score screens ----
 
         [Fact]
         public void ScorePagesRateTheBuildBonusTimeAndDamage()
@@ -298,7 +299,7 @@ namespace Tests
             Assert.Equal((score, 1), (data.score, ApplicationData.unlocked_levels));
         }
 
-        // ---- job 13: score actions ----
+        // ---- score actions ----
 
         /// <summary>Campaign level 1 from the menu: restart the level (a new build, the bonus out
         /// again), drive again (the same road, straight to page 2), then next level or exit: either
@@ -344,7 +345,7 @@ namespace Tests
             Assert.Equal(("Level: 2\nScore: 1600", "1\n", "1100\n"), (Text(M + "Campain/TextStatus"), Text(page + "TextLevel"), Text(page + "TextCosts")));
         }
 
-        // ---- job 14: pause ----
+        // ---- pause ----
 
         /// <summary>Pause stops the car and the clock; restart race only while driving.</summary>
         [Fact]
@@ -389,7 +390,7 @@ namespace Tests
             Assert.Equal(start, Car.transform.position);
         }
 
-        // ---- job 15: saved tracks ----
+        // ---- saved tracks ----
 
         /// <summary>With level 1 passed: a new track is built, driven and saved with its thumbnail on
         /// exit, is listed with its price and time, and races again from the list (race only).</summary>

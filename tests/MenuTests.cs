@@ -59,7 +59,7 @@ namespace Tests
         protected static void ExitLevelByPause() { Do(L + "ImagePause", "frames 30", PauseExit, L + "AskExit/ButtonYes", "frames 6"); }
     }
 
-    /// <summary>Jobs 1, 2, 3 and 17: splash, main menu navigation, options, car choice.</summary>
+    /// <summary>Splash, main menu navigation, options, car choice.</summary>
     public class MainMenuTests : MenuScreens
     {
         [Theory]
@@ -175,7 +175,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Jobs 4, 8 and 16: campaign menu, level loading, campaign completed; statistics pages.</summary>
+    /// <summary>Campaign menu, level loading, campaign completed; statistics pages.</summary>
     public class CampainMenuTests : MenuScreens
     {
         [Fact]
@@ -264,7 +264,7 @@ namespace Tests
         }
     }
 
-    /// <summary>Jobs 5, 6 and 7: level list, tracks of a level, favourites; unlocking, best price and time.</summary>
+    /// <summary>Level list, tracks of a level, favourites; unlocking, best price and time.</summary>
     public class TrackMenuTests : MenuScreens
     {
         [Fact]
