@@ -24,13 +24,13 @@ public class CreateColliderPlanes : MonoBehaviour
         {
             // Cleared first so one tick builds the grid once instead of every frame.
             create = false;
-            // The loop names are swapped: the outer loop walks world z from -100 to 990 and the
-            // inner walks world x from -1000 to 990, in 10-unit steps that match the 10x10 planes.
-            for(int x = -100; x < 1000; x+=10)
+            // The outer loop walks world z from -100 to 990 and the inner walks world x from -1000
+            // to 990, in 10-unit steps that match the 10x10 planes.
+            for(int z = -100; z < 1000; z+=10)
             {
-                for (int z = -1000; z < 1000; z+=10)
+                for (int x = -1000; x < 1000; x+=10)
                 {
-                    TestQuad(new Vector3(z, y, x));
+                    TestQuad(new Vector3(x, y, z));
                 }
             }
             Debug.Log("Planes created.");
