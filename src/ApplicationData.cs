@@ -297,7 +297,6 @@ public class ApplicationData : MonoBehaviour
     public static string LoadTrack(int track_id, bool load_data)
     {
         track_name = TrackName(track_id);
-        string track_data;
         string info = Decrypt(PlayerPrefs.GetString(track_name + "_info", string.Empty));
         string[] splitted = info.Split(new char[] { '|' });
         // Field 0 goes to level_number, not current_level.
@@ -314,8 +313,7 @@ public class ApplicationData : MonoBehaviour
         // With load_data false, only the stats are loaded.
         if (load_data == false)
             return string.Empty;
-        track_data = Decrypt(PlayerPrefs.GetString(track_name + "_data", string.Empty));
-        return track_data;
+        return Decrypt(PlayerPrefs.GetString(track_name + "_data", string.Empty));
     }
 
     public static void DeleteTrack(int track_id)

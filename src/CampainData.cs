@@ -66,8 +66,7 @@ public class CampainData
         if (level >= raw_statistics.Length) return 0;
 
         string[] split = raw_statistics[level].Split(new char[] { ';' });
-        float time = float.Parse(split[1]);
-        return time;
+        return float.Parse(split[1]);
     }
 
     public int GetNumStatistics()

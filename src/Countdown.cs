@@ -65,7 +65,7 @@ public class Countdown : MonoBehaviour
 		Countdown2.gameObject.SetActive(false);
 		Countdown3.gameObject.SetActive(false);
 
-		scroll_speed = 600.0f*(float)Camera.main.pixelWidth/1280.0f;
+		scroll_speed = 600.0f*Camera.main.pixelWidth/1280.0f;
 		fade_speed = 2.0f;
 
 		controlDrive = GameObject.Find("/Level/GameControl/Main Camera").GetComponent<ControlDrive>();
@@ -191,7 +191,7 @@ public class Countdown : MonoBehaviour
 		t.gameObject.SetActive(true);
 
 		Vector3 v = t.position;
-		v.x += Time.deltaTime*scroll_speed*(float)direction;
+		v.x += Time.deltaTime*scroll_speed*direction;
 		t.position = v;
 
 		Color c;

@@ -83,7 +83,6 @@ public class LevelLoadController : MonoBehaviour
     {
         if (load_level && async != null)
         {
-            float progress = async.progress * 100;
             LoadingSlider.value = async.progress;
 
             if (async.isDone)

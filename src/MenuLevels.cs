@@ -68,9 +68,6 @@ public class MenuLevels : MonoBehaviour {
 
     void SetupEntry(int number)
     {
-        MenuTrackEntry TrackEntry;
-        MenuTrackController.Track Track = TrackController.FetchTrack(number);
-
         LevelEntries[number].GetComponent<MenuLevelEntry>().SetupEntry(number + 1, List.transform, -distance * number - 55f);
     }
 

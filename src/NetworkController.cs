@@ -186,9 +186,7 @@ public class NetworkController : MonoBehaviour
     /// <param name="ip">server IP address.</param>
     public NetworkConnectionError ConnectClientToServer(string ip)
     {
-        NetworkConnectionError error = Network.Connect(ip, ApplicationData.network_port);
-
-        return error;
+        return Network.Connect(ip, ApplicationData.network_port);
     }
 
     /// <summary>
@@ -878,7 +876,7 @@ public class NetworkController : MonoBehaviour
                 {
                     names += p.player_name + "\n";
                     points += "+" + p.race_points + "\n";
-                    rank += i + ".\n"; ;
+                    rank += i + ".\n";
                 }
             }
         }

@@ -411,8 +411,7 @@ namespace UnitySampleAssets.Vehicles.Car
 				Die ();
 			} else {
 				Quaternion normalRot = Quaternion.FromToRotation (Vector3.up, normal);
-				Vector3 explosion_position = point;
-				var explosion = (Transform)Instantiate (explosionPrefab, explosion_position, normalRot);
+				Instantiate (explosionPrefab, point, normalRot);
 				CrashAudioSource [num_explosions - 1].Play ();
 
 			}
@@ -429,7 +428,7 @@ namespace UnitySampleAssets.Vehicles.Car
 		private void Explode(){
 			exploded = true;
 
-			Transform explosion = (Transform)Instantiate (CarExplodePrefab, transform.position + new Vector3(0,3,0), Quaternion.identity);
+			Instantiate (CarExplodePrefab, transform.position + new Vector3(0,3,0), Quaternion.identity);
 			ExplodeAudioSource.Play();
 
 			SetMaterial.SetMaterialDestroyed ();
