@@ -16,19 +16,19 @@ public class ApplicationData : MonoBehaviour
 
 	// buttons
     private const string ButtonsScorePage1 = "/Level/GameControl/Canvas/Score/ScorePage1/ImageBuildResultBG/";
-	public const string BUTTON_GAME_NEXTPAGE = "/Level/GameControl/Canvas/Score/ScorePage1/ImageBuildResultBG/ImageNextPage";
+	public const string BUTTON_GAME_NEXTPAGE = ButtonsScorePage1 + "ImageNextPage";
 	
     private const string ButtonsScorePage2 = "/Level/GameControl/Canvas/Score/ScorePage2/ImageRaceResultBG/Buttons/";
-	public const string BUTTON_GAME_RESTARTLEVEL = "/Level/GameControl/Canvas/Score/ScorePage2/ImageRaceResultBG/Buttons/ButtonRestartLevel";
-	public const string BUTTON_GAME_DRIVEAGAIN = "/Level/GameControl/Canvas/Score/ScorePage2/ImageRaceResultBG/Buttons/ButtonDriveAgain";
-	public const string BUTTON_GAME_NEXTLEVEL = "/Level/GameControl/Canvas/Score/ScorePage2/ImageRaceResultBG/Buttons/ImageNextLevel";
-	public const string BUTTON_GAME_EXIT = "/Level/GameControl/Canvas/Score/ScorePage2/ImageRaceResultBG/Buttons/ButtonExit";
+	public const string BUTTON_GAME_RESTARTLEVEL = ButtonsScorePage2 + "ButtonRestartLevel";
+	public const string BUTTON_GAME_DRIVEAGAIN = ButtonsScorePage2 + "ButtonDriveAgain";
+	public const string BUTTON_GAME_NEXTLEVEL = ButtonsScorePage2 + "ImageNextLevel";
+	public const string BUTTON_GAME_EXIT = ButtonsScorePage2 + "ButtonExit";
 
     private const string ButtonsPause = "/Level/GameControl/Canvas/Pause/ImagePauseBG/Buttons/";
-	public const string BUTTON_PAUSE_RESTARTLEVEL = "/Level/GameControl/Canvas/Pause/ImagePauseBG/Buttons/ButtonRestartLevel";
-	public const string BUTTON_PAUSE_RESTARTRACE = "/Level/GameControl/Canvas/Pause/ImagePauseBG/Buttons/ButtonsMove/ButtonRestartRace";
-	public const string BUTTON_PAUSE_EXIT = "/Level/GameControl/Canvas/Pause/ImagePauseBG/Buttons/ButtonsMove/ButtonExit";
-	public const string BUTTON_PAUSE_MOVEBUTTONS = "/Level/GameControl/Canvas/Pause/ImagePauseBG/Buttons/ButtonsMove";
+	public const string BUTTON_PAUSE_RESTARTLEVEL = ButtonsPause + "ButtonRestartLevel";
+	public const string BUTTON_PAUSE_RESTARTRACE = ButtonsPause + "ButtonsMove/ButtonRestartRace";
+	public const string BUTTON_PAUSE_EXIT = ButtonsPause + "ButtonsMove/ButtonExit";
+	public const string BUTTON_PAUSE_MOVEBUTTONS = ButtonsPause + "ButtonsMove";
 
 	public const string BUTTON_PAUSE = "/Level/GameControl/Canvas/ImagePause";
 	public const string READY_TO_SAVE_TEXT = "/Level/GameControl/Canvas/TextReadyToSave";
@@ -132,7 +132,7 @@ public class ApplicationData : MonoBehaviour
         TRACK_RACE_FAVORITE,
         NETWORK_FULL,
         NETWORK_RACE,
-        // The network game mode number for Build'n'Drive; NetworkController treats 0 as Build'n'Drive.
+        // The network game mode number for Build'n'Drive; NetworkController takes any other number for a race.
         BUILD_N_DRIVE = 0
     }
 

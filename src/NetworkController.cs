@@ -426,7 +426,7 @@ public class NetworkController : MonoBehaviour
 
         //Set game mode and load level with LevelLoadController...
         game_mode = set_game_mode;
-        if (game_mode == 0)
+        if (game_mode == (int)ApplicationData.GameMode.BUILD_N_DRIVE)
         {
             ApplicationData.game_mode = ApplicationData.GameMode.NETWORK_FULL;
             ApplicationData.race_only = false;
@@ -664,7 +664,7 @@ public class NetworkController : MonoBehaviour
         bool last_track = false;
         int num_tracks = 0;
         game_start_info += "\n- Game Info -\n";
-        if (game_mode == 0)
+        if (game_mode == (int)ApplicationData.GameMode.BUILD_N_DRIVE)
         {
             game_start_info += "Build'n'Drive: Level " + game_level + "\n";
             result_game_info = "Level " + game_level;

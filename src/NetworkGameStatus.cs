@@ -158,7 +158,7 @@ public class NetworkGameStatus : MonoBehaviour
 		
 		if(Network.isServer)
 		{
-			if(NetController.game_mode==0)
+			if(NetController.game_mode==(int)ApplicationData.GameMode.BUILD_N_DRIVE)
 			{
 				ButtonsServerBND.SetActive(true);
 			}
